@@ -1,0 +1,3 @@
+namespace BeastBreaker.AssetManagement {
+    public enum AssetGroup { DialogueData }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+namespace BeastBreaker.Data {
+    public class BiomeData : ScriptableObject { }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace BeastBreaker.Data {
+    public class CompanionData : ScriptableObject {
+        public string id => name;
+    }
+}

@@ -1,0 +1,3 @@
+namespace BeastBreaker.Data {
+    public enum HomeBaseRoom { Hearth, Kitchen, Forge, Cellar }
+}

@@ -1,0 +1,29 @@
+namespace BeastBreaker.Dialogue {
+    public enum DialogueScriptTrigger {
+        EnterHomebase,
+        HomebaseClickKitchen,
+        HomebaseClickUpgradeForge,
+        HomebaseAfterForgePurchaseCompleted,
+        HomebaseClickPlanMission,
+        HomebaseClickPack,
+        HomebaseExpeditionReturn,
+        PlanExpeditionFromPack,
+        PlanExpedition,
+        PlanClick,
+        ExpeditionSceneViewAtStart,
+        ExpeditionSceneViewFromPlan,
+        ExpeditionSceneBeforeStart,
+        ExpeditionSceneStartClick,
+        ExpeditionScenePrepareToLeave,
+        ExpeditionSceneClueFound,
+        ExpeditionSceneResultsReturn,
+        ExpeditionSceneResultsReturnPrompt,
+        ExpeditionSceneResultsClueFound,
+        ExpeditionSceneResultsXPFound,
+        ExpeditionSceneResultsQuest,
+        ExpeditionSceneResultsChest,
+        ExpeditionSceneResultsXPReceived,
+        ExpeditionSceneConfirmLeave,
+        ExpeditionSceneConfirmResults
+    }
+}

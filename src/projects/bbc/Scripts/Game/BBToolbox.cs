@@ -1,0 +1,15 @@
+using Galnefen;
+
+using System.Threading.Tasks;
+
+namespace BeastBreaker {
+    public class BBToolbox {
+        public static readonly BBToolbox I = new BBToolbox();
+
+        private AlertMenu alertMenu = new AlertMenu();
+
+        public Task<AlertMenu> GetAlertMenu() {
+            return Task.FromResult(alertMenu);
+        }
+    }
+}

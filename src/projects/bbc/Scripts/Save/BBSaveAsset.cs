@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace BeastBreaker.Save {
+    public class BBSaveAsset : ScriptableObject {
+        public BBSave save;
+    }
+}
