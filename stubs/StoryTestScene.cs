@@ -50,6 +50,7 @@ public class StoryTestScene : SynchronizationContext {
             skipUpgradesToggle = new ToggleButton(),
             advanceKey = new InputAction()
         };
+        BBToolbox.I.alertMenu = new AlertMenu();
         buttons = new Dictionary<string, ToggleButton>() {
             ["hearth"] = tester.hearthButton,
             ["kitchen"] = tester.kitchenButton,

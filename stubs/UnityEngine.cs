@@ -2,6 +2,8 @@
 // members the game calls. Unity is not rebuilt; Addressables reads its assets from catalog.json.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -11,7 +13,7 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine {
-    [JsonConverter(typeof(AssetNameConverter))]
+    [JsonConverter(typeof(AssetNameConverter)), TypeConverter(typeof(AssetKeyConverter))]
     public class Object {
         public string name;
 
@@ -33,6 +35,19 @@ namespace UnityEngine {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
             return reader.Value == null ? null : Addressables.Find((string)reader.Value, objectType);
         }
+    }
+
+    // Reads a dictionary key, an asset's name, as that asset.
+    public class AssetKeyConverter : TypeConverter {
+        private readonly Type type;
+
+        public AssetKeyConverter(Type type) => this.type = type;
+
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => sourceType == typeof(string);
+
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) => false;
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) => Addressables.Find((string)value, type);
     }
 
     public static class Debug {

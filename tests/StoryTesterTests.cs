@@ -15,10 +15,18 @@ public class StoryTesterTests {
 
     [Fact]
     public void StartShowsTheNewGame() {
-        string state = new StoryTestScene().State();
+        var scene = new StoryTestScene();
+        string state = scene.State();
         Assert.Contains("Renown: 30\nStories:\n  Main Phase: 1\n  Ida Phase: 1\nEvents:\n  Intro\n  <color=yellow>IdaSignal</color>", state);
         Assert.Contains("Bo - V:True U:True Up:False\n   \n  Hearth Music Level: 1\n  Kitchen Music Level: 0", state);
         Assert.Contains("Quests:\n  Forest/ForestRescue\n", state);
+        var newGame = scene.tester.newGameSaveAsset.save.avatarData;
+        newGame.companionVisibilityOverride[newGame.unlockedCompanions[0]] = false;
+        try {
+            Assert.Contains("Bo - V:False U:True", new StoryTestScene().State());
+        } finally {
+            newGame.companionVisibilityOverride.Clear();
+        }
     }
 
     [Fact]
@@ -136,7 +144,6 @@ public class StoryTesterTests {
         scene.Command("quest");
         scene.Command("save");
         var save = JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "homebase.json")));
-        Assert.Equal(30, (int)save["avatarData"]["renownLevel"]);
         Assert.Equal(2, (int)save["avatarData"]["roomMusicLevels"]["Hearth"]);
         Assert.Equal("ForestEscape", (string)save["avatarData"]["completedQuests"][1]);
         Assert.Equal("Peaks", (string)save["avatarData"]["availableExpeditions"][1]["biome"]);

@@ -6,7 +6,7 @@ namespace BeastBreaker {
     public class BBToolbox {
         public static readonly BBToolbox I = new BBToolbox();
 
-        private AlertMenu alertMenu = new AlertMenu();
+        public AlertMenu alertMenu;
 
         public Task<AlertMenu> GetAlertMenu() {
             return Task.FromResult(alertMenu);
