@@ -150,7 +150,7 @@ public class StoryTester : MonoBehaviour {
         var overriddenCompanions = data.avatarData.companionVisibilityOverride.Keys;
         var overriddenUsageCompanions = data.avatarData.companionUsabilityOverride.Keys;
         foreach (var companion in data.avatarData.unlockedCompanions.Union(overriddenCompanions).Union(overriddenUsageCompanions)) {
-            characterChanges.Add($"{companion.id.ToString()} - V:{data.avatarData.GetCompanionVisibility(companion)} U:{data.avatarData.GetCompanionUsability(companion)} Up:{data.avatarData.upgradedCompanions.Contains(companion)}");
+            characterChanges.Add($"{companion.id} - V:{data.avatarData.GetCompanionVisibility(companion)} U:{data.avatarData.GetCompanionUsability(companion)} Up:{data.avatarData.upgradedCompanions.Contains(companion)}");
         }
         characterChanges.Add(" ");
         characterChanges.Add($"Hearth Music Level: {data.avatarData.roomMusicLevels[HomeBaseRoom.Hearth]}");
@@ -248,10 +248,9 @@ public class StoryTester : MonoBehaviour {
                     Debug.LogError($"Need to search for clues, but biome '{expedition.clueBiome.name}'' is locked!");
                     return false;
                 }
-                var clueExpedition2 = new ExpeditionData() {
+                await RunAutoAdvance(new ExpeditionData() {
                     biome = expedition.clueBiome
-                };
-                await RunAutoAdvance(clueExpedition2, expedition);
+                }, expedition);
             }
         }
 
@@ -302,7 +301,7 @@ public class StoryTester : MonoBehaviour {
         }
         Debug.Log("<color=yellow>Quests done. Running random expeditions.</color>");
 
-        var allBiomes = await Addressables.LoadAssetsAsync<BiomeData>("BiomeData", null).Task as List<BiomeData>;
+        var allBiomes = await Addressables.LoadAssetsAsync<BiomeData>("BiomeData", null).Task;
 
         bool didShowConvo = false;
         do {
@@ -462,8 +461,7 @@ public class StoryTester : MonoBehaviour {
     private async Task RefreshAccessPoints() {
         GlobalGameData.I.avatarData.selectedCompanions.Clear();
         GlobalGameData.I.dialogueManager.DisableAllAccessPoints();
-        var asyncOp = Addressables.LoadAssetsAsync<CompanionData>("CompanionData", null);
-        var allCompanions = await asyncOp.Task as List<CompanionData>;
+        var allCompanions = await Addressables.LoadAssetsAsync<CompanionData>("CompanionData", null).Task;
         foreach (var companion in allCompanions) {
             if (GlobalGameData.I.avatarData.GetCompanionVisibility(companion)) {
                 GlobalGameData.I.dialogueManager.EnableAccessPoint(companion.id);
@@ -477,8 +475,7 @@ public class StoryTester : MonoBehaviour {
     private async Task OnScriptsTriggered(DialogueScriptMetadata[] scripts) {
         foreach (var script in scripts) {
             recentConvos.Add($"<b><color=white>{script.trigger}/{script.id} ({script.type})</color></b>");
-            var asyncOp = AssetManager.I.Load<DialogueDataObj>(script.dialogueData, AssetGroup.DialogueData, "dialogue data scriptable object");
-            var dialogueData = await asyncOp;
+            var dialogueData = await AssetManager.I.Load<DialogueDataObj>(script.dialogueData, AssetGroup.DialogueData, "dialogue data scriptable object");
             foreach (var line in dialogueData.data.lines) {
                 if (!string.IsNullOrEmpty(line.text)) {
                     recentConvos.Add($"{line.actor}: {line.text}");
