@@ -13,8 +13,8 @@ namespace BeastBreaker {
         public async Task SetupNewQuests() {
             var avatarData = GlobalGameData.I.avatarData;
             foreach (var quest in await Addressables.LoadAssetsAsync<QuestData>("QuestData", null).Task) {
-                bool isOpen = avatarData.completedQuests.Contains(quest) || avatarData.availableExpeditions.Any(e => e.quest == quest);
-                if (!isOpen && (quest.requiredQuest == null || avatarData.completedQuests.Contains(quest.requiredQuest))) {
+                bool isKnown = avatarData.completedQuests.Contains(quest) || avatarData.availableExpeditions.Any(e => e.quest == quest);
+                if (!isKnown && (quest.requiredQuest == null || avatarData.completedQuests.Contains(quest.requiredQuest))) {
                     AddQuestExpedition(quest);
                 }
             }

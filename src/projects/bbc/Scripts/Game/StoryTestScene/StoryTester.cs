@@ -127,7 +127,7 @@ public class StoryTester : MonoBehaviour {
         var dialogueManager = GlobalGameData.I.dialogueManager;
         foreach (var dialogueEvent in dialogueManager.activeEvents) {
             var metadata = dialogueManager.GetMetadata(dialogueEvent.id);
-            bool hasConditions = metadata == null || dialogueManager.AreConditionsFulfilled(metadata.conditions);
+            bool conditionsMet = metadata == null || dialogueManager.AreConditionsFulfilled(metadata.conditions);
 
             if (metadata == null) {
                 if (dialogueEvent.type == DialogueEventType.Actor) {
@@ -135,7 +135,7 @@ public class StoryTester : MonoBehaviour {
                 } else {
                     events.Add($"<color=white>{dialogueEvent.type}({dialogueEvent.id})</color>");
                 }
-            } else if (hasConditions) {
+            } else if (conditionsMet) {
                 events.Add($"{dialogueEvent.id}");
             } else {
                 events.Add($"<color=yellow>{dialogueEvent.id}</color>");
